@@ -167,8 +167,9 @@ public class controlScript : MonoBehaviour {
    
    public virtual void  fireDone (){
 		var self = this;
-		// Does nothing once the level has failed.
+		// Does nothing once the level has failed or finished.
 		if (failed == false && finished == false) {
+			finished = true;
 			hudHolder.GetComponent<Animation>().Play("doneUpAnimation");
 			// Removing the rotation script freezes the camera behind the result text.
 			Destroy(mainCamera.GetComponent<cameraRotation>());
