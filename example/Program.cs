@@ -75,6 +75,7 @@ public static class Program {
 			hitch.trailerModel = trailer.transform;
 			hitch.support = new GameObject("support");
 			hitch.attachPointTrailer = new GameObject("attachPointTrailer");
+			hitch.attachPointTrailer.transform.position = new Vector3(0, 1, -6);
 			hitch.midPoint = new GameObject("midPoint");
 			hitch.trailerPlace = new GameObject("trailerPlace");
 			hitch.mainCam = camera;

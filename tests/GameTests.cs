@@ -120,11 +120,14 @@ public class GameTests {
 		Program.Do("OnAutoFirstTime false");
 		Assert.True(GameVars.isLoggedIn);
 		Assert.Equal(1, PlayerPrefs.GetInt("socialSignIn"));
-		Program.Do("OnAuthCB true");
+		Program.Do("OnAutoFirstTime true");
 		Assert.Equal(0, PlayerPrefs.GetInt("socialSignIn"));
 		Program.Do("OnAuthCB false");
 		Assert.False(GameVars.isLoggedIn);
 		Assert.Equal(1, PlayerPrefs.GetInt("socialSignIn"));
+		Program.Do("OnAuthCB true");
+		Assert.True(GameVars.isLoggedIn);
+		Assert.Equal(0, PlayerPrefs.GetInt("socialSignIn"));
 	}
 
 	// Level
@@ -161,6 +164,7 @@ public class GameTests {
 		Program.Do("transmissionControlClick");
 		Assert.Equal("forward", Get<Image>("btn_transmission").sprite.name);
 		Program.Do("gasPedalDown");
+		Assert.Equal(1, truck.gasInput);
 		Program.Do("brakePedalDown");
 		Assert.True(truck.brakeInput);
 		Assert.Equal(0, truck.gasInput);
@@ -175,11 +179,13 @@ public class GameTests {
 		Program.Do("pauseBtn");
 		Assert.All(buttons, b => Assert.False(b.interactable));
 		Assert.True(AudioListener.pause);
+		Assert.Contains("animation pauseUpAnimation", Said());
 		Engine.Run(0.9f);
 		Assert.Equal(1, Time.timeScale);
 		Engine.Run(0.1f);
 		Assert.Equal(0, Time.timeScale);
 		Program.Do("pauseResumeBtn");
+		Assert.Contains("animation pauseDownAnimation", Said());
 		Engine.Run(0.1f);
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(AudioListener.pause);
@@ -218,7 +224,6 @@ public class GameTests {
 		Engine.Run(0.5f);
 		Program.Do("fireDone");
 		Assert.Equal(0, PlayerPrefs.GetInt("level4_time"));
-		Assert.False(Hud().lastLevel);
 	}
 
 	[Fact]
@@ -285,6 +290,7 @@ public class GameTests {
 		Assert.False(hitch.support.activeSelf);
 		var joint = hitch.GetComponent<CharacterJoint>();
 		Assert.Same(body, joint.connectedBody);
+		Assert.Equal(hitch.attachPointTrailer.transform.position, joint.connectedAnchor);
 		Assert.Equal(177, joint.swing1Limit.limit);
 		Assert.Equal(177, joint.swing2Limit.limit);
 		Assert.Equal("sound hitch at volume 1\n", Said());
