@@ -9,7 +9,7 @@ using UnityEngine.Advertisements;
 namespace UnityEngine {
 
 public static class Engine {
-	public const float frame = 1 / 64f;
+	const float frame = 1 / 64f;
 	// The build list of scene names, and what fills a scene with its objects when it loads.
 	public static string[] scenes = {};
 	public static Action<string> fill;
