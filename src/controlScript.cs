@@ -141,7 +141,7 @@ public class controlScript : MonoBehaviour {
 		var self = this;
 		AudioListener.pause = false;
 		// Zero delay, so waitTime flips timeScale back from 0 to 1. If another waitTime is still
-		// running, this call does nothing.
+		// running, this call does nothing, and that one leaves time running as the sound is back on.
 		StartCoroutine(self.waitTime(0, false, false));
 		
 		//load arrow animations
@@ -258,9 +258,9 @@ public class controlScript : MonoBehaviour {
 			//pause time
 			if (Time.timeScale == 0) {
 				// Acts as a toggle: paused time resumes. Otherwise time stops, except after a
-				// failure, where the scene keeps running behind the message.
+				// failure, where the scene keeps running behind the message, or after a resume.
 				Time.timeScale = 1; // resume
-			}else if (failed == false) {
+			}else if (failed == false && AudioListener.pause == true) {
 				Time.timeScale = 0; // pause all scripts
 			}
 			

@@ -28,9 +28,11 @@ public class eventHandlerMain : MonoBehaviour {
 		musicBtn = GameObject.Find("btn_music").GetComponent<Image>();
 		musicOnBtn = musicBtn.sprite;
 
-		// AudioListener.pause is global and stays set across scene loads, and a level leaves it on
-		// after pausing, failing or finishing. Reset it here so the menu has sound.
+		// AudioListener.pause and timeScale are global and stay set across scene loads, and a level
+		// leaves sound off after pausing, failing or finishing, and time stopped after pausing or
+		// finishing. Reset both so the menu has sound and its animations run.
 		AudioListener.pause = false;
+		Time.timeScale = 1;
 
 
 

@@ -37,9 +37,11 @@ public class GameTests {
 	public void MenuOpensWithTheStoredChoices() {
 		GameVars.disableMusic = GameVars.gameDone = true;
 		AudioListener.pause = true;
+		Time.timeScale = 0;
 		PlayerPrefs.SetInt("acceptPolicy", 1);
 		Load("menu");
 		Assert.False(AudioListener.pause);
+		Assert.Equal(1, Time.timeScale);
 		Assert.True(Menu().GetComponent<AudioSource>().mute);
 		Assert.Equal("musicOff", Get<Image>("btn_music").sprite.name);
 		Assert.True(Menu().finishedGame.activeSelf);
@@ -190,6 +192,11 @@ public class GameTests {
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(AudioListener.pause);
 		Assert.All(buttons, b => Assert.True(b.interactable));
+		Program.Do("pauseBtn");
+		Engine.Run(0.5f);
+		Program.Do("pauseResumeBtn");
+		Engine.Run(1);
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
