@@ -123,7 +123,6 @@ public class controlScript : MonoBehaviour {
    }
    
    public virtual void  pauseBtn (){
-		var self = this;
 		AudioListener.pause = true;
 		
 		foreach (var btn in controlBtns) {
@@ -134,15 +133,14 @@ public class controlScript : MonoBehaviour {
 		hudHolder.GetComponent<Animation>().Play("pauseUpAnimation");
 		
 		//wait for animation to finish
-		StartCoroutine(self.waitTime(hudHolder.GetComponent<Animation>().clip.length, false, false));
+		StartCoroutine(waitTime(hudHolder.GetComponent<Animation>().clip.length, false, false));
    }
    
    public virtual void  pauseResumeBtn (){
-		var self = this;
 		AudioListener.pause = false;
 		// Zero delay, so waitTime flips timeScale back from 0 to 1. If another waitTime is still
 		// running, this call does nothing, and that one leaves time running as the sound is back on.
-		StartCoroutine(self.waitTime(0, false, false));
+		StartCoroutine(waitTime(0, false, false));
 		
 		//load arrow animations
 		hudHolder.GetComponent<Animation>().Play("pauseDownAnimation");
@@ -166,7 +164,6 @@ public class controlScript : MonoBehaviour {
    }
    
    public virtual void  fireDone (){
-		var self = this;
 		// Does nothing once the level has failed or finished.
 		if (failed == false && finished == false) {
 			finished = true;
@@ -175,7 +172,7 @@ public class controlScript : MonoBehaviour {
 			Destroy(mainCamera.GetComponent<cameraRotation>());
 
 			//wait for text animation to end to pause game
-			StartCoroutine(self.waitTime(hudHolder.GetComponent<Animation>().clip.length, false, true));
+			StartCoroutine(waitTime(hudHolder.GetComponent<Animation>().clip.length, false, true));
 
 			AudioListener.pause = true;
 			
@@ -228,12 +225,11 @@ public class controlScript : MonoBehaviour {
    }
    
    public virtual void  fireFailed (){
-		var self = this;
 		if (finished == false && failed == false) {
 			hudHolder.GetComponent<Animation>().Play("failedUpAnimation");
 			
 			//wait for text animation to end to pause game
-			StartCoroutine(self.waitTime(hudHolder.GetComponent<Animation>().clip.length, true, false));
+			StartCoroutine(waitTime(hudHolder.GetComponent<Animation>().clip.length, true, false));
 			
 			AudioListener.pause = true;
 			
